@@ -1,0 +1,49 @@
+namespace ScanApp
+{
+    using System.Drawing;
+    using ScanApp.DataModel;
+    using OCR.TesseractWrapper;
+    using PdfSharp.Drawing;
+    using PdfSharp.Pdf;
+
+    public class PdfService
+    {
+        /// <summary>
+        /// Builds one PDF page per scanned page. Recognized words are drawn in white first, and the
+        /// scan is drawn over them, so the text stays hidden but can be searched.
+        /// </summary>
+        public PdfDocument GeneratePdf(DocumentModel documentModel) {
+            PdfDocument document = new PdfDocument();
+            XPdfFontOptions pfo = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
+            XFont font = new XFont("Arial", 10.0, XFontStyle.Bold, pfo);
+            foreach (Page page in documentModel.Pages) {
+                PdfPage page2 = document.AddPage();
+                XGraphics graphics = XGraphics.FromPdfPage(page2);
+                // The smaller of the two ratios fits the whole image on the page without
+                // distortion. For example, 612/2550 and 792/3300 both give 0.24.
+                double num = ((double) page2.Width) / page.Image.Width;
+                double num2 = ((double) page2.Height) / page.Image.Height;
+                double num3 = (num < num2) ? num : num2;
+                // Pages without a layout get only the image, so they are not searchable.
+                if (page.DocumentLayout != null) {
+                    foreach (Block block in page.DocumentLayout.Blocks) {
+                        foreach (Paragraph paragraph in block.Paragraphs) {
+                            foreach (TextLine line in paragraph.Lines) {
+                                foreach (OCR.TesseractWrapper.Word word in line.Words) {
+                                    // Each word box is scaled from image pixels by the same
+                                    // factor, so the text lands under its spot in the image.
+                                    RectangleF tf = new RectangleF((float) (word.Left * num3), (float) ((word.Top * num3) - font.Size), (float) ((word.Right - word.Left) * num3), (float) ((word.Top - word.Bottom) * num3));
+                                    graphics.DrawString(word.Text, font, XBrushes.White, tf, XStringFormats.TopLeft);
+                                }
+                            }
+                        }
+                    }
+                }
+                // The image must be drawn after the text so it covers it.
+                XImage image = XImage.FromGdiPlusImage(page.Image);
+                graphics.DrawImage(image, new RectangleF(0f, 0f, (float) (page.Image.Width * num3), (float) (page.Image.Height * num3)), new RectangleF(0f, 0f, (float) page.Image.Width, (float) page.Image.Height), XGraphicsUnit.Point);
+            }
+            return document;
+        }
+    }
+}
