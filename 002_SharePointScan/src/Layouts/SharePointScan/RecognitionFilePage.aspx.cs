@@ -40,7 +40,7 @@ namespace SharePointScan.Layouts.SharePointScan
         /// <param name="webUrl">Адрес библиотеки</param>
         /// <param name="fileRef">Адрес файла</param>
         /// <param name="listTitle">Название библиотеки</param>
-        private void RecognizeFile(string webUrl, string fileRef, string listTitle)
+        internal static void RecognizeFile(string webUrl, string fileRef, string listTitle)
         {
             using (var model = new SharePointScanModelContainer())
             {
