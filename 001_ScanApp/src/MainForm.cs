@@ -191,8 +191,8 @@ namespace ScanApp
                 Application.DoEvents();
 
                 // Recognition happens before the upload, so OCR output stored on each page can end
-                // up in the PDF. The recognised text passed here is always empty, because
-                // GetRecognizedTextByImage returns an empty string.
+                // up in the PDF. The recognised text of all pages is also written to the library's
+                // text column.
                 UploadFileToDocumentLibrary(recognizedText);
 
                 fileNameForm.EndProcessing();
@@ -533,6 +533,10 @@ namespace ScanApp
                 
                 DocumentLayout docLayout = processor.RecognizeWithLayout(page.Image);
                 page.DocumentLayout = docLayout;
+                foreach (Block block in docLayout.Blocks)
+                    foreach (Paragraph paragraph in block.Paragraphs)
+                        foreach (TextLine line in paragraph.Lines)
+                            result += string.Join(" ", line.Words.ConvertAll(word => word.Text)) + Environment.NewLine;
                 i++;
             }
 

@@ -8,6 +8,10 @@ namespace ScanApp
 
     public class PdfService
     {
+        static PdfService() {
+            if (PdfSharp.Fonts.GlobalFontSettings.FontResolver == null) PdfSharp.Fonts.GlobalFontSettings.FontResolver = new FontResolver();
+        }
+
         /// <summary>
         /// Builds one PDF page per scanned page. Recognized words are drawn in white first, and the
         /// scan is drawn over them, so the text stays hidden but can be searched.
@@ -15,7 +19,7 @@ namespace ScanApp
         public PdfDocument GeneratePdf(DocumentModel documentModel) {
             PdfDocument document = new PdfDocument();
             XPdfFontOptions pfo = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
-            XFont font = new XFont("Arial", 10.0, XFontStyle.Bold, pfo);
+            XFont font = new XFont("Arial", 10.0, XFontStyleEx.Bold, pfo);
             foreach (Page page in documentModel.Pages) {
                 PdfPage page2 = document.AddPage();
                 XGraphics graphics = XGraphics.FromPdfPage(page2);
@@ -32,7 +36,7 @@ namespace ScanApp
                                 foreach (OCR.TesseractWrapper.Word word in line.Words) {
                                     // Each word box is scaled from image pixels by the same
                                     // factor, so the text lands under its spot in the image.
-                                    RectangleF tf = new RectangleF((float) (word.Left * num3), (float) ((word.Top * num3) - font.Size), (float) ((word.Right - word.Left) * num3), (float) ((word.Top - word.Bottom) * num3));
+                                    XRect tf = new XRect(word.Left * num3, (word.Top * num3) - font.Size, (word.Right - word.Left) * num3, (word.Bottom - word.Top) * num3);
                                     graphics.DrawString(word.Text, font, XBrushes.White, tf, XStringFormats.TopLeft);
                                 }
                             }
@@ -40,8 +44,10 @@ namespace ScanApp
                     }
                 }
                 // The image must be drawn after the text so it covers it.
-                XImage image = XImage.FromGdiPlusImage(page.Image);
-                graphics.DrawImage(image, new RectangleF(0f, 0f, (float) (page.Image.Width * num3), (float) (page.Image.Height * num3)), new RectangleF(0f, 0f, (float) page.Image.Width, (float) page.Image.Height), XGraphicsUnit.Point);
+                System.IO.MemoryStream png = new System.IO.MemoryStream();
+                page.Image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                XImage image = XImage.FromStream(png);
+                graphics.DrawImage(image, new XRect(0, 0, page.Image.Width * num3, page.Image.Height * num3), new XRect(0, 0, page.Image.Width, page.Image.Height), XGraphicsUnit.Point);
             }
             return document;
         }

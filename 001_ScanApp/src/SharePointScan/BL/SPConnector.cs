@@ -169,9 +169,9 @@ namespace SharePointScan.BL
         {
             if (string.IsNullOrEmpty(this.Login))
             {
-                CredentialCache targetCredentials = new CredentialCache();
-                targetCredentials.Add(new Uri(siteUrl), "NTLM", CredentialCache.DefaultNetworkCredentials);
-                clientContext.Credentials = targetCredentials;
+                // The current Windows logon. Mono's CredentialCache refuses default credentials for
+                // NTLM, so they are handed on as they are.
+                clientContext.Credentials = CredentialCache.DefaultNetworkCredentials;
                 clientContext.AuthenticationMode = ClientAuthenticationMode.Default;
             }
             else
