@@ -361,7 +361,8 @@ namespace ScanApp
                 // password. The entries are not checked against the server here; a wrong password
                 // shows up on the next tick as another 401.
                 ResumeTimer();
-                passwordForm.Hide();
+                // Ends the modal dialog; on Mono, Hide() alone leaves the main window disabled.
+                passwordForm.DialogResult = DialogResult.OK;
                 this.HideInTrayMainForm();
             }
         }

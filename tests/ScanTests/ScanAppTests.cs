@@ -118,6 +118,7 @@ namespace ScanTests
             Assert.Contains("без домена", messages[1]);
             Assert.Contains("введите пароль", messages[2]);
             Assert.True(((Timer)Get(form, "timer")).Enabled);
+            Assert.True(form.Enabled);
 
             Call(form, "timer_Tick");
             Assert.Equal(System.Drawing.Color.Red, ((Button)Get(form, "savePdfButton")).BackColor);
