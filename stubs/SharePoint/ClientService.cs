@@ -80,7 +80,7 @@ namespace Microsoft.SharePoint.Hosting
             foreach (XElement eq in view.Descendants("Eq"))
             {
                 XElement fieldRef = eq.Element("FieldRef");
-                string field = list.Fields.Where(f => f.Title == (string)fieldRef.Attribute("Name")).Select(f => f.InternalName).FirstOrDefault() ?? (string)fieldRef.Attribute("Name");
+                string field = SiteStore.InternalName(list, (string)fieldRef.Attribute("Name"));
                 string value = eq.Element("Value").Value;
                 items = items.Where(i => i.ContainsKey(field) && i[field] == value);
             }

@@ -159,10 +159,10 @@ namespace Microsoft.SharePoint
             get
             {
                 string value;
-                string name = list.Fields.InternalNameOf(fieldName);
+                string name = SiteStore.InternalName(list.Data, fieldName);
                 return changes.TryGetValue(name, out value) || Values.TryGetValue(name, out value) ? value : null;
             }
-            set { changes[list.Fields.InternalNameOf(fieldName)] = value == null ? null : Convert.ToString(value); }
+            set { changes[SiteStore.InternalName(list.Data, fieldName)] = value == null ? null : Convert.ToString(value); }
         }
 
         public void Update()
@@ -198,12 +198,6 @@ namespace Microsoft.SharePoint
         }
 
         public bool ContainsField(string fieldName) { return Find(fieldName) != null; }
-
-        internal string InternalNameOf(string fieldName)
-        {
-            FieldData field = Find(fieldName);
-            return field == null ? fieldName : field.InternalName;
-        }
 
         private FieldData Find(string name)
         {

@@ -40,7 +40,7 @@ namespace Microsoft.SharePoint.Hosting
                     SiteStore.CurrentUser = args[4];
                     ListData list = SiteStore.State.Lists.First(l => l.Title == args[3]);
                     var values = args.Skip(5).Select(a => a.Split(new[] { '=' }, 2)).ToDictionary(
-                        a => list.Fields.Where(f => f.Title == a[0]).Select(f => f.InternalName).FirstOrDefault() ?? a[0], a => a[1]);
+                        a => SiteStore.InternalName(list, a[0]), a => a[1]);
                     Console.WriteLine(SiteStore.SaveItem(list, 0, values)["ID"]);
                     return 0;
             }

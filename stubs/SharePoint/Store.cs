@@ -142,6 +142,13 @@ namespace Microsoft.SharePoint
             return builder.ToString();
         }
 
+        /// <summary>A field's internal name, looked up by internal or display name (the name itself when unknown).</summary>
+        public static string InternalName(ListData list, string name)
+        {
+            FieldData field = list.Fields.FirstOrDefault(f => f.InternalName == name) ?? list.Fields.FirstOrDefault(f => f.Title == name);
+            return field == null ? name : field.InternalName;
+        }
+
         public static string RootFolderUrl(ListData list)
         {
             return ServerRelativeUrl + "/" + list.Url;

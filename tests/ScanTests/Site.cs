@@ -59,7 +59,7 @@ namespace ScanTests
             return new SPWeb().Lists[new SPWeb().Lists.Add("Lib" + Guid.NewGuid().ToString("N").Substring(0, 8), "", SPListTemplateType.DocumentLibrary)];
         }
 
-        public static string Get(string path, WebHeaderCollection headers = null)
+        public static string Get(string path)
         {
             using (var client = new WebClient { Encoding = Encoding.UTF8 })
                 return client.DownloadString(Url + path);
