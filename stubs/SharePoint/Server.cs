@@ -104,7 +104,8 @@ namespace Microsoft.SharePoint.Hosting
                 response.StatusCode = answer.Status;
                 foreach (var header in answer.ResponseHeaders)
                 {
-                    if (header.Key == "Content-Type") response.ContentType = header.Value;
+                    // Mono's ASP.NET names no charset; its responses are UTF-8.
+                    if (header.Key == "Content-Type") response.ContentType = header.Value.StartsWith("text/") && !header.Value.Contains("charset") ? header.Value + "; charset=utf-8" : header.Value;
                     else if (header.Key != "Content-Length" && header.Key != "Transfer-Encoding" && header.Key != "Connection") response.AddHeader(header.Key, header.Value);
                 }
                 response.ContentLength64 = answer.ResponseBody.Length;
