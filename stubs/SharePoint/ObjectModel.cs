@@ -191,18 +191,14 @@ namespace Microsoft.SharePoint
         {
             get
             {
-                FieldData field = Find(strDisplayName);
+                FieldData field = SiteStore.FindField(list.Data, strDisplayName);
                 if (field == null) throw new ArgumentException("Value does not fall within the expected range.");
                 return field.Type == SPFieldType.Choice ? new SPFieldChoice(list, field) : new SPField(list, field);
             }
         }
 
-        public bool ContainsField(string fieldName) { return Find(fieldName) != null; }
+        public bool ContainsField(string fieldName) { return SiteStore.FindField(list.Data, fieldName) != null; }
 
-        private FieldData Find(string name)
-        {
-            return list.Data.Fields.FirstOrDefault(f => f.InternalName == name) ?? list.Data.Fields.FirstOrDefault(f => f.Title == name);
-        }
     }
 
     public class SPField

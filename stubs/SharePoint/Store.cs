@@ -142,10 +142,16 @@ namespace Microsoft.SharePoint
             return builder.ToString();
         }
 
+        /// <summary>A field looked up by internal or display name, or null.</summary>
+        public static FieldData FindField(ListData list, string name)
+        {
+            return list.Fields.FirstOrDefault(f => f.InternalName == name) ?? list.Fields.FirstOrDefault(f => f.Title == name);
+        }
+
         /// <summary>A field's internal name, looked up by internal or display name (the name itself when unknown).</summary>
         public static string InternalName(ListData list, string name)
         {
-            FieldData field = list.Fields.FirstOrDefault(f => f.InternalName == name) ?? list.Fields.FirstOrDefault(f => f.Title == name);
+            FieldData field = FindField(list, name);
             return field == null ? name : field.InternalName;
         }
 
