@@ -444,7 +444,9 @@ namespace ScanApp
 
         bool IsProgramInTray()
         {
-            return WindowState == FormWindowState.Minimized;
+            // On Mono a form that was shown and then hidden no longer reads Minimized, so a hidden
+            // form with a window counts too.
+            return WindowState == FormWindowState.Minimized || (!Visible && IsHandleCreated);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace ScanTests
 {
     /// <summary>001: MainForm as Program starts it, against the stand-in server and scanner; dialogs answered as a user would.</summary>
     [Collection("site")]
-    public class ScanAppTests
+    public class ScanAppTests : IDisposable
     {
         private static readonly string Scanner = Path.Combine(Path.GetTempPath(), "scanner-" + Guid.NewGuid().ToString("N"));
 
@@ -200,6 +200,31 @@ namespace ScanTests
             Answer(() => form.Close(), box => box.DialogResult = DialogResult.Yes);
             Assert.Equal("Ошибка", Task(task, "TaskStatus"));
             Assert.Contains("было закрыто", (string)Task(task, "ErrorDescription"));
+        }
+
+        [Fact]
+        public void TickThatFailsInTheTrayKeepsTheErrorForTheTrayMenu()
+        {
+            MainForm form = Start("CORP\\t" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            // The server is gone: nothing listens on port 1.
+            object connector = Get(form, "spConnector");
+            connector.GetType().GetField("siteUrl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(connector, "http://127.0.0.1:1/sites/scan");
+
+            // No message box opens, so the one answer is never used.
+            Assert.Throws<Xunit.Sdk.EqualException>(() => Answer(() => Call(form, "timer_Tick"), Close));
+            Assert.IsType<System.Net.WebException>(Get(form, "exception"));
+            Assert.True(((ToolStripMenuItem)Get(form, "errorToolStripMenuItem")).Available);
+
+            // "Ошибка" in the tray menu shows the window and the error.
+            List<string> messages = Answer(() => Call(form, "ErrorToolStripMenuItem_Click"), Close);
+            Assert.Contains("WebException", messages[0]);
+            Assert.True(form.Visible);
+        }
+
+        /// <summary>ShowMainForm finds the form by name, so no test leaves its MainForm open for the next.</summary>
+        public void Dispose()
+        {
+            foreach (MainForm form in Application.OpenForms.OfType<MainForm>().ToList()) form.Dispose();
         }
 
         private static IEnumerable<Control> AllControls(Control parent)
