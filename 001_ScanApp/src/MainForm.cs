@@ -297,6 +297,11 @@ namespace ScanApp
             {
                 InformUserAboutException(null, ex);
             }
+
+            // On Mono a process whose tray icon is still shown never ends, so the icon leaves the
+            // tray once the closing is confirmed.
+            if (!e.Cancel)
+                notifyIcon.Visible = false;
         }
 
         void timer_Tick(object sender, EventArgs e)
@@ -407,10 +412,11 @@ namespace ScanApp
 
         public void ShowOrHideTrayIcon()
         {
-            if (FormWindowState.Minimized == WindowState)
+            if (IsProgramInTray())
             {
                 // Minimising sends the window to the tray and shows a balloon for 500 ms.
-                // Restoring to Normal hides the icon again.
+                // Restoring to Normal hides the icon again. A form hidden on Mono reads Normal, so
+                // the tray is told by IsProgramInTray().
                 ShowTrayIcon("TALDELIO" + Environment.NewLine + "Управляем корпоративной информацией", 500);
                 HideInTrayMainForm();
             }

@@ -165,6 +165,8 @@ namespace ScanTests
             Call(form, "scan_Click");
             Assert.Single(model.Pages);
             Save(form, "Скан договора");
+            Assert.False(form.Visible);
+            Assert.True(((NotifyIcon)Get(form, "notifyIcon")).Visible);
 
             string fileRef = library.RootFolder.ServerRelativeUrl + "/Сканы/Скан договора.pdf";
             Assert.Contains("Договор", PdfText(fileRef));
@@ -197,7 +199,9 @@ namespace ScanTests
 
             task = QueueTask(user, Site.List("Documents"), "null");
             Call(form, "timer_Tick");
-            Answer(() => form.Close(), box => box.DialogResult = DialogResult.Yes);
+            form.WindowState = FormWindowState.Minimized;
+            Answer(() => Call(form, "ExitToolStripMenuItemClick"), box => box.DialogResult = DialogResult.Yes);
+            Assert.False(((NotifyIcon)Get(form, "notifyIcon")).Visible);
             Assert.Equal("Ошибка", Task(task, "TaskStatus"));
             Assert.Contains("было закрыто", (string)Task(task, "ErrorDescription"));
         }
