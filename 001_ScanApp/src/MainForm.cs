@@ -59,6 +59,9 @@ namespace ScanApp
 
                 textRecognitionEnabled = true;
 
+                documentModel = new DocumentModel();
+                documentViewer.Document = documentModel;
+
                 spSiteUrl = ConfigurationManager.AppSettings["SiteUrl"];
                 spConnector = new SPConnector(spSiteUrl);
                 // The setting is in seconds and the timer works in milliseconds; for example, 30
@@ -66,9 +69,6 @@ namespace ScanApp
                 // throws.
                 timer.Interval = Convert.ToInt32(ConfigurationManager.AppSettings["CheckTimeInterval_InSeconds"]) * 1000;
                 StartCheckingAvailableTasks();
-
-                documentModel = new DocumentModel();
-                documentViewer.Document = documentModel;
             }
             catch (Exception ex)
             {

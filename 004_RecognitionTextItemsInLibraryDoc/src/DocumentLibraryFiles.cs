@@ -83,9 +83,12 @@ namespace RecognitionTextItemsInLibraryDocuments
                                 libraryTitle,
                                 fileRef);
 
+            // item is null when the lookup did not find exactly one document.
+            if (item == null)
+                throw new FileNotFoundException();
+
             // The Cyrillic display name must be turned into its encoded internal name before it
-            // can be used as a field key; item is null when the lookup did not find exactly one
-            // document.
+            // can be used as a field key.
             item[EncodeFieldName(ContentsOfDocument)] = text;
             item.Update();
             // Nothing is sent to the server until ExecuteQuery, so a failure to write shows up

@@ -145,11 +145,11 @@ namespace RecognitionTextItemsInLibraryDocuments
                                     exceptions.FirstOrDefault(
                             i => i.Message == ex.Message);
 
-            // An unmatched error becomes a new row holding the full exception text, including its
-            // stack trace.
+            // An unmatched error becomes a new row holding its message, so that the same error
+            // matches that row on a later run.
             recognitionFile.Exception = (ex1 == null) ?
                 (ex != null ?
-                    new SharePointScan.DAL.Exception { Message = ex.ToString() } :
+                    new SharePointScan.DAL.Exception { Message = ex.Message } :
                     exceptions
                         .FirstOrDefault(i => i.Message == ErrorNotClassified)
                 ) : //в БД не найдена ошибка, и данная ошибка записыаеться в API

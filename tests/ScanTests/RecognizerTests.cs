@@ -44,7 +44,7 @@ namespace ScanTests
             Assert.Equal("File was not found", Site.Sql("select e.Message from RecognitionFileSet r join ExceptionSet e on e.Id = r.Exception_Id where r.FileRef = @p0", root + "/missing.png"));
             string unknown = (string)Site.Sql("select e.Message from RecognitionFileSet r join ExceptionSet e on e.Id = r.Exception_Id where r.FileRef = @p0", root + "/x.png");
             Assert.Contains("NoSuchLibrary", unknown);
-            Assert.Contains(" at ", unknown);
+            Assert.StartsWith("List 'NoSuchLibrary' does not exist", unknown);
             Assert.Equal(4L, Site.Sql("select count(*) from ExceptionSet"));
 
             string printed = output.ToString();

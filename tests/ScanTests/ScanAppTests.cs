@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -132,6 +133,26 @@ namespace ScanTests
             Assert.Equal(System.Drawing.Color.MediumSeaGreen, ((Button)Get(form, "savePdfButton")).BackColor);
             Assert.True(form.Visible);
             Assert.False(((Timer)Get(form, "timer")).Enabled);
+        }
+
+        [Fact]
+        public void StartWithoutTheIntervalSettingShowsTheErrorAndStillTakesPages()
+        {
+            // Mono's configuration system keeps the settings it read in its one Configuration.
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            KeyValueConfigurationCollection settings = ((Configuration)Get(system, "cfg")).AppSettings.Settings;
+            string interval = settings["CheckTimeInterval_InSeconds"].Value;
+            settings.Remove("CheckTimeInterval_InSeconds");
+            MainForm form = null;
+            List<string> messages;
+            try { messages = Answer(() => form = new MainForm(), Close); }
+            finally { settings.Add("CheckTimeInterval_InSeconds", interval); }
+            Assert.Contains("Interval", messages[0]);
+
+            Call(form, "clear_Click");
+            Call(form, "scan_Click");
+            Assert.Single(((DocumentModel)Get(form, "documentModel")).Pages);
+            Assert.Equal(1, ((Control)Get(form, "documentViewer")).Controls.Count);
         }
 
         [Fact]
