@@ -18,16 +18,16 @@ namespace ScanApp
         /// </summary>
         public PdfDocument GeneratePdf(DocumentModel documentModel) {
             PdfDocument document = new PdfDocument();
-            XPdfFontOptions pfo = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
-            XFont font = new XFont("Arial", 10.0, XFontStyleEx.Bold, pfo);
+            XPdfFontOptions fontOptions = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
+            XFont font = new XFont("Arial", 10.0, XFontStyleEx.Bold, fontOptions);
             foreach (Page page in documentModel.Pages) {
-                PdfPage page2 = document.AddPage();
-                XGraphics graphics = XGraphics.FromPdfPage(page2);
+                PdfPage pdfPage = document.AddPage();
+                XGraphics graphics = XGraphics.FromPdfPage(pdfPage);
                 // The smaller of the two ratios fits the whole image on the page without
                 // distortion. For example, 612/2550 and 792/3300 both give 0.24.
-                double num = ((double) page2.Width) / page.Image.Width;
-                double num2 = ((double) page2.Height) / page.Image.Height;
-                double num3 = (num < num2) ? num : num2;
+                double widthScale = pdfPage.Width / page.Image.Width;
+                double heightScale = pdfPage.Height / page.Image.Height;
+                double scale = (widthScale < heightScale) ? widthScale : heightScale;
                 // Pages without a layout get only the image, so they are not searchable.
                 if (page.DocumentLayout != null) {
                     foreach (Block block in page.DocumentLayout.Blocks) {
@@ -36,8 +36,8 @@ namespace ScanApp
                                 foreach (OCR.TesseractWrapper.Word word in line.Words) {
                                     // Each word box is scaled from image pixels by the same
                                     // factor, so the text lands under its spot in the image.
-                                    XRect tf = new XRect(word.Left * num3, (word.Top * num3) - font.Size, (word.Right - word.Left) * num3, (word.Bottom - word.Top) * num3);
-                                    graphics.DrawString(word.Text, font, XBrushes.White, tf, XStringFormats.TopLeft);
+                                    XRect wordBox = new XRect(word.Left * scale, (word.Top * scale) - font.Size, (word.Right - word.Left) * scale, (word.Bottom - word.Top) * scale);
+                                    graphics.DrawString(word.Text, font, XBrushes.White, wordBox, XStringFormats.TopLeft);
                                 }
                             }
                         }
@@ -47,7 +47,7 @@ namespace ScanApp
                 System.IO.MemoryStream png = new System.IO.MemoryStream();
                 page.Image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
                 XImage image = XImage.FromStream(png);
-                graphics.DrawImage(image, new XRect(0, 0, page.Image.Width * num3, page.Image.Height * num3), new XRect(0, 0, page.Image.Width, page.Image.Height), XGraphicsUnit.Point);
+                graphics.DrawImage(image, new XRect(0, 0, page.Image.Width * scale, page.Image.Height * scale), new XRect(0, 0, page.Image.Width, page.Image.Height), XGraphicsUnit.Point);
             }
             return document;
         }
