@@ -6,7 +6,6 @@ namespace SharePointScan.BL
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System;
-    using System.Linq.Expressions;
     using System.Net;
     using System.Text.RegularExpressions;
 
@@ -52,27 +51,27 @@ namespace SharePointScan.BL
             using (ClientContext clientContext = new ClientContext(this.siteUrl))
             {
                 this.AuthenticateUser(clientContext);
-                List byTitle = clientContext.Site.RootWeb.Lists.GetByTitle("ScanTasks");
+                List scanTasksList = clientContext.Site.RootWeb.Lists.GetByTitle(ScanTasksListTitle);
                 // The user ID has to be loaded in its own round trip, because the query below is
                 // built from it.
-                clientContext.Load<User>(clientContext.Web.CurrentUser, new Expression<Func<User, object>>[0]);
+                clientContext.Load(clientContext.Web.CurrentUser);
                 clientContext.ExecuteQuery();
-                ListItemCollection items = byTitle.GetItems(this.GetLastAvailableScanTasksQuery(clientContext.Web.CurrentUser.Id));
-                clientContext.Load<ListItemCollection>(items, new Expression<Func<ListItemCollection, object>>[0]);
+                ListItemCollection items = scanTasksList.GetItems(this.GetLastAvailableScanTasksQuery(clientContext.Web.CurrentUser.Id));
+                clientContext.Load(items);
                 clientContext.ExecuteQuery();
                 if (items.Count == 0)
-                    return 0;
+                    return NotExistedTaskId;
                 ListItem item = items[0];
                 // The field value is an object. A null or different value returns 0 without
                 // changing anything.
-                if (!ReadyForProcessingTaskStatus.Equals(item["TaskStatus"]))
-                    return 0;
+                if (!ReadyForProcessingTaskStatus.Equals(item[ScanTaskStatusFieldName]))
+                    return NotExistedTaskId;
                 // Body holds URL-encoded parameters. If ListId or RootFolder is missing, parsing
                 // throws before the status changes, so the task stays queued.
-                this.urlParameters = HttpUtility.UrlKeyValueDecode((string)item["Body"]);
+                this.urlParameters = HttpUtility.UrlKeyValueDecode((string)item[UrlParametersFieldName]);
                 int id = item.Id;
-                this.ParceUrl();
-                item["TaskStatus"] = "В работе";
+                this.ParseUrl();
+                item[ScanTaskStatusFieldName] = InWorkTaskStatus;
                 item.Update();
                 clientContext.ExecuteQuery();
                 return id;
@@ -88,12 +87,12 @@ namespace SharePointScan.BL
             using (ClientContext clientContext = new ClientContext(this.webUrl))
             {
                 this.AuthenticateUser(clientContext);
-                List byId = clientContext.Web.Lists.GetById(this.listId);
+                List library = clientContext.Web.Lists.GetById(this.listId);
                 FileCreationInformation creationInformation = new FileCreationInformation();
                 creationInformation.Content = documentStream;
                 creationInformation.Overwrite = true;
                 creationInformation.Url = this.GetDocumentUrl(documentName);
-                File uploadFile = byId.RootFolder.Files.Add(creationInformation);
+                File uploadFile = library.RootFolder.Files.Add(creationInformation);
                 uploadFile.ListItemAllFields.Update();
                 clientContext.ExecuteQuery();
                 this.SetContentOfDocumentField(textOfDocument, clientContext, uploadFile);
@@ -109,16 +108,16 @@ namespace SharePointScan.BL
             using (ClientContext clientContext = new ClientContext(this.webUrl))
             {
                 this.AuthenticateUser(clientContext);
-                ListItem itemById = clientContext.Site.RootWeb.Lists.GetByTitle("ScanTasks").GetItemById(scanTaskId);
+                ListItem scanTask = clientContext.Site.RootWeb.Lists.GetByTitle(ScanTasksListTitle).GetItemById(scanTaskId);
                 clientContext.ExecuteQuery();
                 if (ex == null)
-                    itemById["TaskStatus"] = SuccessTaskStatus;
+                    scanTask[ScanTaskStatusFieldName] = SuccessTaskStatus;
                 else
                 {
-                    itemById["TaskStatus"] = ErrorTaskStatus;
-                    itemById["ErrorDescription"] = ex.ToString();
+                    scanTask[ScanTaskStatusFieldName] = ErrorTaskStatus;
+                    scanTask[ErrorDescriptionFieldName] = ex.ToString();
                 }
-                itemById.Update();
+                scanTask.Update();
                 clientContext.ExecuteQuery();
             }
         }
@@ -153,8 +152,8 @@ namespace SharePointScan.BL
             {
                 // Internal, encoded column name. It must match the library's column exactly, or
                 // the text is silently not stored.
-                string oldName = "_x0421__x043e__x0434__x0435__x0440__x0436__x0430__x043d__x0438__x0435__x0020__x0434__x043e__x043a__x0443__x043c__x0435__x043d__x0442__x0430_";
-                uploadFile.ListItemAllFields[oldName] = textOfDocument;
+                string contentsFieldInternalName = "_x0421__x043e__x0434__x0435__x0440__x0436__x0430__x043d__x0438__x0435__x0020__x0434__x043e__x043a__x0443__x043c__x0435__x043d__x0442__x0430_";
+                uploadFile.ListItemAllFields[contentsFieldInternalName] = textOfDocument;
                 uploadFile.ListItemAllFields.Update();
                 clientContext.ExecuteQuery();
             }
@@ -205,7 +204,7 @@ namespace SharePointScan.BL
             return uri.AbsoluteUri + "/" + documentName;
         }
 
-        private void ParceUrl()
+        private void ParseUrl()
         {
             NameValueCollection paramsCollection = GetParametersUrl(urlParameters);
             webUrl = paramsCollection["SiteUrl"];
@@ -225,9 +224,9 @@ namespace SharePointScan.BL
             for (int i = 0; i < paramsExpressions.Length; i++)
             {
                 string paramsExpression = paramsExpressions[i];
-                string[] splitredParamsExpression = Regex.Split(paramsExpression, "=");
-                if (splitredParamsExpression.Length == 2)
-                    paramsCollection.Add(splitredParamsExpression[0], splitredParamsExpression[1]);
+                string[] splitParamsExpression = Regex.Split(paramsExpression, "=");
+                if (splitParamsExpression.Length == 2)
+                    paramsCollection.Add(splitParamsExpression[0], splitParamsExpression[1]);
             }
             return paramsCollection;
         }
