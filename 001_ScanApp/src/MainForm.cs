@@ -146,7 +146,7 @@ namespace ScanApp
             {
                 // Zero means no request has been claimed, so there is nowhere to upload to. The
                 // user is told to queue a scan from the document library first.
-                if (availableTaskId == 0)
+                if (availableTaskId == SPConnector.NotExistedTaskId)
                 {
                     InformUserAboutException(string.Format("Очередь задач сканирования пуста.{0}Пожалуйста, перейдите к библиотеке документов SharePoint,{0}откройте вкладку 'Файлы' и нажмите кнопку 'Сканировать'", Environment.NewLine));
 
@@ -287,7 +287,7 @@ namespace ScanApp
                 {
                     // The user is closing the app while a request is still claimed, so the task is
                     // reported as failed rather than left pending.
-                    if (availableTaskId != 0)
+                    if (availableTaskId != SPConnector.NotExistedTaskId)
                     {
                         spConnector.SetScanTaskStatus(availableTaskId, new ApplicationException("Приложение модуль сканирования и распознавания было закрыто"));
                     }
@@ -312,7 +312,7 @@ namespace ScanApp
                 // ticks cannot replace this id while the user is still scanning; it restarts only
                 // through StartCheckingAvailableTasks, Resume or a successful login.
                 availableTaskId = spConnector.StartProcessingLastAvailableScanTask();
-                if (availableTaskId != 0)
+                if (availableTaskId != SPConnector.NotExistedTaskId)
                 {
                     ShowMainForm();
                     savePdfButton.BackColor = Color.MediumSeaGreen;
@@ -406,7 +406,7 @@ namespace ScanApp
 
         private void StartCheckingAvailableTasks()
         {
-            availableTaskId = 0;
+            availableTaskId = SPConnector.NotExistedTaskId;
             ResumeTimer();
         }
 
@@ -532,8 +532,6 @@ namespace ScanApp
             processor.Clear();
             processor.ClearAdaptiveClassifier();
             
-            int i = 0;
-
             foreach (Page page in documentModel.Pages)
             {
                 // Each page is recognised in full, and the resulting layout is stored on the page
@@ -546,7 +544,6 @@ namespace ScanApp
                     foreach (Paragraph paragraph in block.Paragraphs)
                         foreach (TextLine line in paragraph.Lines)
                             result += string.Join(" ", line.Words.ConvertAll(word => word.Text)) + Environment.NewLine;
-                i++;
             }
 
             return result;

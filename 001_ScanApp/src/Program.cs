@@ -29,7 +29,7 @@ namespace ScanApp
 
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e) {
             Exception ex = (Exception) e.ExceptionObject;
-            DialogResult result = MessageBox.Show(ex.ToString());
+            MessageBox.Show(ex.ToString());
             Application.Exit();
         }
 
