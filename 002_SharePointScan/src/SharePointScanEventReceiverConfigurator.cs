@@ -54,7 +54,7 @@ namespace SharePointScan
         /// Returns true if at least one receiver of this class is attached, whatever its event
         /// type.
         /// </summary>
-        public bool ExistsReplicationEventReceivers()
+        public bool ExistsEventReceivers()
         {
             if (null == List)
                 throw new NullReferenceException("Не задан список");

@@ -47,8 +47,7 @@ namespace SharePointScan.Layouts.SharePointScan
             {
                 // The radio buttons are set only on first load so that a postback keeps the user's
                 // choice.
-                bool b = scanEventReceiverConfigurator.ExistsReplicationEventReceivers();
-                if (b)
+                if (scanEventReceiverConfigurator.ExistsEventReceivers())
                 {
                     radScanYes.Checked = true;
                     radScanNo.Checked = false;
@@ -80,7 +79,7 @@ namespace SharePointScan.Layouts.SharePointScan
             // Emits a script assignment rather than a plain URL, so the value is encoded as an
             // ECMAScript string literal before it is placed between the quotes; the dialog only
             // opens because showDialog is made visible as well.
-            urlInformationPage.Text = "dialogOptions.url =" + '"' + SPHttpUtility.EcmaScriptStringLiteralEncode(Site.MakeFullUrl(GetInfirmationPageUrl())) + '"';
+            urlInformationPage.Text = "dialogOptions.url =" + '"' + SPHttpUtility.EcmaScriptStringLiteralEncode(Site.MakeFullUrl(GetInformationPageUrl())) + '"';
             urlInformationPage.Visible = true;
             showDialog.Visible = true;
         }
@@ -92,7 +91,7 @@ namespace SharePointScan.Layouts.SharePointScan
             SPUtility.Redirect(url, SPRedirectFlags.Default, Context);  
         }
 
-        private string GetInfirmationPageUrl()
+        private string GetInformationPageUrl()
         {
             // bool.ToString yields "True" or "False" for the IsRecognized parameter.
             return Web.ServerRelativeUrl + @"/_layouts/SharePointScan/InformationPage.aspx?List=" + Request.QueryString["List"] + "&IsRecognized=" + radScanYes.Checked.ToString();
