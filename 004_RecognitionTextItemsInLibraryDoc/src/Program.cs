@@ -12,9 +12,9 @@ namespace RecognitionTextItemsInLibraryDocuments
         {
             SharePointScan.DAL.SharePointScanModelContainer dataBase = new SharePointScan.DAL.SharePointScanModelContainer();
             RecognitionOutput recognitionOutput = new RecognitionOutput();
-            int i = 0;
-            int j = 0;
-            int k = 0;
+            int processedCount = 0;
+            int totalCount = 0;
+            int failedCount = 0;
 
             try{
                 SharePointScan.DAL.RecognitionFile[] recognitionFiles =  
@@ -23,37 +23,37 @@ namespace RecognitionTextItemsInLibraryDocuments
 
                 // Known errors are loaded once so that failures can reuse existing rows instead of
                 // adding duplicates.
-                SharePointScan.DAL.Exception[] exceprions = 
+                SharePointScan.DAL.Exception[] exceptions = 
                     dataBase.ExceptionSet.ToArray();
             
                 recognitionOutput.InitialMessage(recognitionFiles.Count());
-                j = recognitionFiles.Count();
+                totalCount = recognitionFiles.Count();
 
-                RecognizeFilesDocumentLibrary RFDL = new RecognizeFilesDocumentLibrary();
-                foreach (SharePointScan.DAL.RecognitionFile rF in recognitionFiles)
+                RecognizeFilesDocumentLibrary recognizer = new RecognizeFilesDocumentLibrary();
+                foreach (SharePointScan.DAL.RecognitionFile recognitionFile in recognitionFiles)
                 {
-                    recognitionOutput.NowRecognitionFile(rF.FileRef);
+                    recognitionOutput.NowRecognitionFile(recognitionFile.FileRef);
 
-                    RFDL.RecognizeFileFromDocumentLibrary(exceprions, rF);
+                    recognizer.RecognizeFileFromDocumentLibrary(exceptions, recognitionFile);
 
                     // A null result counts as failure; the handler always sets Exception whenever
                     // it sets the result to false.
-                    if (rF.RecognitionResult ?? false)
+                    if (recognitionFile.RecognitionResult ?? false)
                         recognitionOutput.RecognizedFileComplete();
                     else
                     { 
-                        recognitionOutput.RecognizedFileFail(rF.Exception.Message);
-                        k++;
+                        recognitionOutput.RecognizedFileFail(recognitionFile.Exception.Message);
+                        failedCount++;
                     };
 
-                    recognitionOutput.Progress(++i, j);
+                    recognitionOutput.Progress(++processedCount, totalCount);
                 }
             }finally{ 
             // Results are saved even when the loop throws, so records already processed keep their
             // outcome.
             dataBase.SaveChanges();
             }
-            recognitionOutput.ResultMessage(j, k);
+            recognitionOutput.ResultMessage(totalCount, failedCount);
 
         }
     }

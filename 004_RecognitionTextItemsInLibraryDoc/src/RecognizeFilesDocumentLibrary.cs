@@ -17,7 +17,7 @@ namespace RecognitionTextItemsInLibraryDocuments
         /// <summary>
         /// Путь на директорию в которой храняться данные для Распознавалки
         /// </summary>
-        private const string TessaractData = @".\";
+        private const string TesseractData = @".\";
         /// <summary>
         /// Распознаватель теста
         /// </summary>
@@ -32,7 +32,7 @@ namespace RecognitionTextItemsInLibraryDocuments
         /// </summary>
         public RecognizeFilesDocumentLibrary(){
             // One processor is created and reused for every file and page.
-            processor = InitialTessaractProcessor();
+            processor = InitialTesseractProcessor();
         }
 
         /// <summary>
@@ -141,34 +141,34 @@ namespace RecognitionTextItemsInLibraryDocuments
         {
             // Matching is by exact message text; the fixed messages of the custom exceptions make
             // them match stored rows.
-            SharePointScan.DAL.Exception ex1 =
+            SharePointScan.DAL.Exception knownException =
                                     exceptions.FirstOrDefault(
                             i => i.Message == ex.Message);
 
             // An unmatched error becomes a new row holding its message, so that the same error
             // matches that row on a later run.
-            recognitionFile.Exception = (ex1 == null) ?
+            recognitionFile.Exception = (knownException == null) ?
                 (ex != null ?
                     new SharePointScan.DAL.Exception { Message = ex.Message } :
                     exceptions
                         .FirstOrDefault(i => i.Message == ErrorNotClassified)
                 ) : //в БД не найдена ошибка, и данная ошибка записыаеться в API
-                ex1; //в БД найдена ошибка, и записывается ссылка на данную ошибку
+                knownException; //в БД найдена ошибка, и записывается ссылка на данную ошибку
 
             recognitionFile.RecognitionResult = false;
         }
 
         /// <summary>
-        /// Инициализация TessaractProcessor
+        /// Инициализация TesseractProcessor
         /// </summary>
-        /// <returns>TessaractProcessor</returns>
-        private TesseractProcessor InitialTessaractProcessor()
+        /// <returns>TesseractProcessor</returns>
+        private TesseractProcessor InitialTesseractProcessor()
         {
             TesseractProcessor processor = new TesseractProcessor();
             // Tessdata is read from the working directory with both Russian and English models;
             // the last argument is the engine mode.
             bool result = processor.Init(
-                                TessaractData, 
+                                TesseractData, 
                                 "rus+eng", 
                                 3);
 
